@@ -30,10 +30,13 @@ namespace WPF.DragBetweenGrids
 		{
 			// Only data rows may start a drag, but the query and info handlers are attached to
 			// every loaded row.
+			// A recycled row loads again, so its handlers are removed before they are added.
 			if (e.Row as GridViewRow != null)
 				RadDragAndDropManager.SetAllowDrag(e.Row, true);
 
+			RadDragAndDropManager.RemoveDragQueryHandler(e.Row, OnDragQuery);
 			RadDragAndDropManager.AddDragQueryHandler(e.Row, OnDragQuery);
+			RadDragAndDropManager.RemoveDragInfoHandler(e.Row, OnDragInfo);
 			RadDragAndDropManager.AddDragInfoHandler(e.Row, OnDragInfo);
 		}
 
@@ -73,7 +76,9 @@ namespace WPF.DragBetweenGrids
 			if (e.Row as GridViewRow != null)
 			{
 				RadDragAndDropManager.SetAllowDrop(e.Row, true);
+				RadDragAndDropManager.RemoveDropQueryHandler(e.Row, OnDropQuery);
 				RadDragAndDropManager.AddDropQueryHandler(e.Row, OnDropQuery);
+				RadDragAndDropManager.RemoveDropInfoHandler(e.Row, OnDropInfo);
 				RadDragAndDropManager.AddDropInfoHandler(e.Row, OnDropInfo);
 			}
 		}

@@ -125,6 +125,10 @@ namespace Telerik.Windows.Controls.DragDrop
 		public static void AddDragInfoHandler(DependencyObject element, EventHandler<DragDropEventArgs> handler) => ((UIElement)element).AddHandler(DragInfoEvent, handler);
 		public static void AddDropQueryHandler(DependencyObject element, EventHandler<DragDropQueryEventArgs> handler) => ((UIElement)element).AddHandler(DropQueryEvent, handler);
 		public static void AddDropInfoHandler(DependencyObject element, EventHandler<DragDropEventArgs> handler) => ((UIElement)element).AddHandler(DropInfoEvent, handler);
+		public static void RemoveDragQueryHandler(DependencyObject element, EventHandler<DragDropQueryEventArgs> handler) => ((UIElement)element).RemoveHandler(DragQueryEvent, handler);
+		public static void RemoveDragInfoHandler(DependencyObject element, EventHandler<DragDropEventArgs> handler) => ((UIElement)element).RemoveHandler(DragInfoEvent, handler);
+		public static void RemoveDropQueryHandler(DependencyObject element, EventHandler<DragDropQueryEventArgs> handler) => ((UIElement)element).RemoveHandler(DropQueryEvent, handler);
+		public static void RemoveDropInfoHandler(DependencyObject element, EventHandler<DragDropEventArgs> handler) => ((UIElement)element).RemoveHandler(DropInfoEvent, handler);
 
 		internal static T Find<T>(DependencyObject element, Predicate<T> match) where T : DependencyObject
 		{
