@@ -22,8 +22,7 @@ namespace WPF.DragBetweenGrids
 			this.DataContext = Enumerable.Range(0, 10).Select(c => new SampleClass() { ID = c, Name = "Name" + c, Details = new List<SampleDetails>() { new SampleDetails() { Description = "Some desc" + 1 }, new SampleDetails() { Description = "Some desc" + 2 }, new SampleDetails() { Description = "Some desc" + 3 } } }).ToList();
 			// An ObservableCollection, so rows inserted on drop show up in the destination grid at
 			// once.
-			var perList = new ObservableCollection<SampleClass>(Enumerable.Range(0, 10).Select(c => new SampleClass() { ID = c, Name = "Destination Name" + c }).ToList());
-			this.DestinationGrid.ItemsSource = perList;
+			this.DestinationGrid.ItemsSource = new ObservableCollection<SampleClass>(Enumerable.Range(0, 10).Select(c => new SampleClass() { ID = c, Name = "Destination Name" + c }));
 		}
 
 		private void SourceGrid_RowLoaded(object sender, RowLoadedEventArgs e)
@@ -52,7 +51,7 @@ namespace WPF.DragBetweenGrids
 				{
 					// The payload is the live selection, not a copy, so the cue and the drop see
 					// whatever is selected when they run.
-					args.Options.Payload = (ObservableCollection<object>)SourceGrid.SelectedItems;
+					args.Options.Payload = SourceGrid.SelectedItems;
 
 					DataTemplate detailsDataTemplate = Resources["DetailsDragCue"] as DataTemplate;
 					var dragCue = new ContentPresenter();
@@ -89,8 +88,6 @@ namespace WPF.DragBetweenGrids
 			if (sourceItem != null)
 			{
 				args.QueryResult = args.Options.Destination is GridViewRow;
-
-				GridViewRow destinationItem = args.Options.Destination as GridViewRow;
 			}
 
 		}
