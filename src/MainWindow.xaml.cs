@@ -107,16 +107,16 @@ namespace WPF.DragBetweenGrids
 				{
 					// Gives -1 when the row is no longer a container of this grid; the check below
 					// skips the insert then.
-					var dropDestinationInddex = this.DestinationGrid.ItemContainerGenerator.IndexFromContainer(destinationRow);
+					var dropDestinationIndex = this.DestinationGrid.ItemContainerGenerator.IndexFromContainer(destinationRow);
 					var sourceCollection = this.DestinationGrid.ItemsSource as IList;
 
-					if (dropDestinationInddex >= 0 && sourceCollection != null && args.Options.Payload is IEnumerable)
+					if (dropDestinationIndex >= 0 && sourceCollection != null && args.Options.Payload is IEnumerable)
 					{
 						var items = args.Options.Payload as IEnumerable;
 						// Each item goes in at the same index, so the dragged records end up in
 						// reverse order, above the target row.
 						foreach (var item in items)
-							sourceCollection.Insert(dropDestinationInddex, item);
+							sourceCollection.Insert(dropDestinationIndex, item);
 
 					}
 				}
